@@ -1063,7 +1063,7 @@ namespace LorviLix.Controllers
                 {
                     Text = new LorviLix.Classes.Return.Message._Text
                     {
-                        Text = @"¿Esta seguro de reemplazar el dato de " + WebUtility.HtmlEncode(Empleado.Nombre) + @" a " + WebUtility.HtmlEncode(Body.Value) + @"?"
+                        Text = @"¿Esta seguro de reemplazar el dato de " + WebUtility.HtmlEncode(Empleado.Telefono) + @" a " + WebUtility.HtmlEncode(Body.Value) + @"?"
                     }
                 });
                 Response.Answers = Messages;
