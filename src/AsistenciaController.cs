@@ -21,7 +21,7 @@ namespace LorviLix.Controllers
         [HttpPost("[action]")]
         public async Task<IActionResult> Registrar([FromBody] LorviLix.Classes.Message Body)
         {
-            lorvilixContext db = new lorvilixContext();
+            using lorvilixContext db = new lorvilixContext();
             List<Message> Messages = new List<Message>();
             List<Return.Entry._List._Options> OptionList = new List<Return.Entry._List._Options>();
             Return Response = new Return() {};
@@ -104,7 +104,7 @@ namespace LorviLix.Controllers
                     Response.Question = new Return.Entry(){List = new Return.Entry._List(){Options = new List<Return.Entry._List._Options>(){new Return.Entry._List._Options(){Value = "Si"}, new Return.Entry._List._Options(){Value = "No"} }}};
                     return Ok(Response);
                 case 3:
-                    switch (Body.Text)
+                    switch (Body.Value)
                     {
                         case "Si":
                             Messages.Add(new Message(){Text = new Message._Text(){Text = "¿Cual es el tipo de registro?"}});
@@ -135,7 +135,7 @@ namespace LorviLix.Controllers
         [HttpPost("[action]")]
         public async Task<IActionResult> Reporte_Rango_Fechas([FromBody] LorviLix.Classes.Message Body)
         {
-            lorvilixContext db = new lorvilixContext();
+            using lorvilixContext db = new lorvilixContext();
             List<Message> Messages = new List<Message>();
             List<Return.Entry._List._Options> OptionList = new List<Return.Entry._List._Options>();
             Return Response = new Return() {};
@@ -273,7 +273,7 @@ namespace LorviLix.Controllers
                     DateTime Fin = new DateTime(Convert.ToInt32(FechaFinal[0]),Convert.ToInt32(FechaFinal[1]),Convert.ToInt32(FechaFinal[2])).AddDays(1);
 
                     //Busca los resultados
-                    List<T_Asistencia> RegistrosAsistencia = await db.T_Asistencia.Where(u => u.Empleado_Id == Empleado1.Id && u.Fecha_Ingreso >= Inicio && u.Fecha_Ingreso <= Fin).ToListAsync();
+                    List<T_Asistencia> RegistrosAsistencia = await db.T_Asistencia.Where(u => u.Empleado_Id == Empleado1.Id && u.Fecha_Ingreso >= Inicio && u.Fecha_Ingreso < Fin).ToListAsync();
 
                     if (RegistrosAsistencia.Count == 0) {
                         Messages.Add(new Message(){Text = new Message._Text(){Text = "No se encontro ningun registro para el empleado en ese rango de fechas<br><br>¿Le gustaria consultar otro reporte?"}});

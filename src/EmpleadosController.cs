@@ -21,7 +21,7 @@ namespace LorviLix.Controllers
         [HttpPost("[action]")]
         public async Task<IActionResult> Crear([FromBody] Message Body)
         {
-            lorvilixContext db = new lorvilixContext();
+            using lorvilixContext db = new lorvilixContext();
             List<LorviLix.Classes.Return.Message> Messages = new List<LorviLix.Classes.Return.Message>();
             List<Entry._List._Options> OptionList = new List<Entry._List._Options>();
             Return Response = new Return();
@@ -525,7 +525,7 @@ namespace LorviLix.Controllers
         [HttpPost("[action]")]
         public async Task<IActionResult> Consultar([FromBody] Message Body)
         {
-            lorvilixContext db = new lorvilixContext();
+            using lorvilixContext db = new lorvilixContext();
             List<LorviLix.Classes.Return.Message> Messages = new List<LorviLix.Classes.Return.Message>();
             List<Entry._List._Options> OptionList = new List<Entry._List._Options>();
             Return Response = new Return();
@@ -668,7 +668,7 @@ namespace LorviLix.Controllers
         [HttpPost("[action]")]
         public async Task<IActionResult> Actualizar_Nombre([FromBody] Message Body)
         {
-            lorvilixContext db = new lorvilixContext();
+            using lorvilixContext db = new lorvilixContext();
             List<LorviLix.Classes.Return.Message> Messages = new List<LorviLix.Classes.Return.Message>();
             List<Entry._List._Options> OptionList = new List<Entry._List._Options>();
             Return Response = new Return();
@@ -949,7 +949,7 @@ namespace LorviLix.Controllers
         [HttpPost("[action]")]
         public async Task<IActionResult> Actualizar_Telefono([FromBody] Message Body)
         {
-            lorvilixContext db = new lorvilixContext();
+            using lorvilixContext db = new lorvilixContext();
             List<LorviLix.Classes.Return.Message> Messages = new List<LorviLix.Classes.Return.Message>();
             List<Entry._List._Options> OptionList = new List<Entry._List._Options>();
             Return Response = new Return();
@@ -1230,7 +1230,7 @@ namespace LorviLix.Controllers
         [HttpPost("[action]")]
         public async Task<IActionResult> Actualizar_Direccion([FromBody] Message Body)
         {
-            lorvilixContext db = new lorvilixContext();
+            using lorvilixContext db = new lorvilixContext();
             List<LorviLix.Classes.Return.Message> Messages = new List<LorviLix.Classes.Return.Message>();
             List<Entry._List._Options> OptionList = new List<Entry._List._Options>();
             Return Response = new Return();
@@ -1511,7 +1511,7 @@ namespace LorviLix.Controllers
         [HttpPost("[action]")]
         public async Task<IActionResult> Actualizar_Numero_Emergencia([FromBody] Message Body)
         {
-            lorvilixContext db = new lorvilixContext();
+            using lorvilixContext db = new lorvilixContext();
             List<LorviLix.Classes.Return.Message> Messages = new List<LorviLix.Classes.Return.Message>();
             List<Entry._List._Options> OptionList = new List<Entry._List._Options>();
             Return Response = new Return();
@@ -1792,7 +1792,7 @@ namespace LorviLix.Controllers
         [HttpPost("[action]")]
         public async Task<IActionResult> Actualizar_Correo([FromBody] Message Body)
         {
-            lorvilixContext db = new lorvilixContext();
+            using lorvilixContext db = new lorvilixContext();
             List<LorviLix.Classes.Return.Message> Messages = new List<LorviLix.Classes.Return.Message>();
             List<Entry._List._Options> OptionList = new List<Entry._List._Options>();
             Return Response = new Return();
@@ -2073,7 +2073,7 @@ namespace LorviLix.Controllers
         [HttpPost("[action]")]
         public async Task<IActionResult> Actualizar_Numero_Empleado([FromBody] Message Body)
         {
-            lorvilixContext db = new lorvilixContext();
+            using lorvilixContext db = new lorvilixContext();
             List<LorviLix.Classes.Return.Message> Messages = new List<LorviLix.Classes.Return.Message>();
             List<Entry._List._Options> OptionList = new List<Entry._List._Options>();
             Return Response = new Return();
@@ -2354,7 +2354,7 @@ namespace LorviLix.Controllers
         [HttpPost("[action]")]
         public async Task<IActionResult> Actualizar_Nombre_Emergencia([FromBody] Message Body)
         {
-            lorvilixContext db = new lorvilixContext();
+            using lorvilixContext db = new lorvilixContext();
             List<LorviLix.Classes.Return.Message> Messages = new List<LorviLix.Classes.Return.Message>();
             List<Entry._List._Options> OptionList = new List<Entry._List._Options>();
             Return Response = new Return();

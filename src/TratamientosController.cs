@@ -17,7 +17,7 @@ namespace LorviLix.Controllers
         [HttpPost("[action]")]
         public async Task<ActionResult> Aplicar([FromBody] LorviLix.Classes.Message Body)
         {
-            var db = new lorvilixContext();
+            using var db = new lorvilixContext();
 
             List<Classes.Return.Message> Answers = new List<Classes.Return.Message>();
             Classes.Return Return = new Classes.Return();
@@ -367,7 +367,7 @@ namespace LorviLix.Controllers
                 // Agregamos un nuevo masaje
                 if (Body.Status == 5)
                 {
-                    if (Body.Text == "Si")
+                    if (Body.Value == "Si")
                     {
                         Answers.Add(new Classes.Return.Message { Text = new Classes.Return.Message._Text { Text = "Por favor seleccione el masaje que se realizara" } });
                         List<T_Tratamientos> Massages = await db.T_Tratamientos.OrderBy(u => u.Name).ToListAsync();

@@ -25,11 +25,11 @@ namespace LorviLix.Tests
             builder.UseSetting("ConnectionStrings:lorvilix", "Data Source=" + Path.Combine(Folder, "lorvilix.db"));
         }
 
-        // Envia la respuesta como la plataforma de chat, con value y text iguales
-        public async Task<JsonNode> Post(string action, int status, string answer = null, string user = "ana@example.com", object files = null)
+        // Envia la respuesta como la plataforma de chat, con value y text iguales salvo que se de otro text
+        public async Task<JsonNode> Post(string action, int status, string answer = null, string user = "ana@example.com", object files = null, string text = null)
         {
             Client ??= CreateClient();
-            HttpResponseMessage response = await Client.PostAsJsonAsync("api/" + action, new { status, username = user, chatusername = "c1", value = answer, text = answer, files });
+            HttpResponseMessage response = await Client.PostAsJsonAsync("api/" + action, new { status, username = user, chatusername = "c1", value = answer, text = text ?? answer, files });
             response.EnsureSuccessStatusCode();
             return JsonNode.Parse(await response.Content.ReadAsStringAsync());
         }

@@ -28,6 +28,10 @@ namespace LorviLix.Tests
             Assert.StartsWith("Hola Marta su entrada", Text(reply));
             using var db = App.Db();
             Assert.Equal(1, db.T_Asistencia.Single(u => u.Empleado_Id == empleado.Id).Tipo);
+
+            // La opcion "Si" llega en value, sin text
+            reply = await App.Post("Asistencia/Registrar", 3, "Si", text: "");
+            Assert.Equal(1, Status(reply));
         }
 
         [Fact]

@@ -62,6 +62,10 @@ namespace LorviLix.Tests
             Assert.Equal("foto.txt", pasos[1].Evidencia_Ruta);
             Assert.Equal("evidencia", File.ReadAllText(Path.Combine(Evidencias, "ana@example.com", corrida.Id.ToString(), pasos[1].Id.ToString(), "foto.txt")));
             Assert.NotNull(db.T_Tratamientos_Usuarios.Single(u => u.Id == corrida.Id).End_Date);
+
+            // La opcion "Si" llega en value, sin text
+            reply = await App.Post("Tratamientos/Aplicar", 5, "Si", "ana@example.com", text: "");
+            Assert.Equal(1, Status(reply));
         }
 
         [Fact]
