@@ -220,21 +220,21 @@ namespace LorviLix.Controllers
                         // listamos los pasos que no tiene la fecha de fin
                         foreach (T_Tratamientos_Usuarios_Pasos item in Steps)
                         {
-                            var Step_ID = await db.T_Tratamientos_Pasos.Where(u => u.Tratamiento_Id == MassageUser.Tratamiento_Id && u.Id == item.Massage_Step_ID).FirstOrDefaultAsync();
+                            var Massage_Step = await db.T_Tratamientos_Pasos.Where(u => u.Tratamiento_Id == MassageUser.Tratamiento_Id && u.Id == item.Massage_Step_ID).FirstOrDefaultAsync();
                             string Massage_Text = "";
-                            if (Step_ID.Description != null)
+                            if (Massage_Step.Description != null)
                             {
-                                Massage_Text = Step_ID.Name + " (" + Step_ID.Description + ")";
+                                Massage_Text = Massage_Step.Name + " (" + Massage_Step.Description + ")";
                             }
                             else
                             {
-                                Massage_Text = Step_ID.Name;
+                                Massage_Text = Massage_Step.Name;
                             }
 
                             Options.Add(new Classes.Return.Entry._List._Options
                             {
                                 Text = Massage_Text,
-                                Value = Convert.ToString(Step_ID.Id)
+                                Value = Convert.ToString(Massage_Step.Id)
                             });
                         }
                         await db.SaveChangesAsync();
@@ -337,21 +337,21 @@ namespace LorviLix.Controllers
                     // listamos los pasos que no tiene la fecha de fin
                     foreach (T_Tratamientos_Usuarios_Pasos item in Steps)
                     {
-                        var Step_ID = await db.T_Tratamientos_Pasos.Where(u => u.Tratamiento_Id == MassageUser.Tratamiento_Id && u.Id == item.Massage_Step_ID).FirstOrDefaultAsync();
+                        var Massage_Step = await db.T_Tratamientos_Pasos.Where(u => u.Tratamiento_Id == MassageUser.Tratamiento_Id && u.Id == item.Massage_Step_ID).FirstOrDefaultAsync();
                         string Massage_Text = "";
-                        if (Step_ID.Description != null)
+                        if (Massage_Step.Description != null)
                         {
-                            Massage_Text = Step_ID.Name + " (" + Step_ID.Description + ")";
+                            Massage_Text = Massage_Step.Name + " (" + Massage_Step.Description + ")";
                         }
                         else
                         {
-                            Massage_Text = Step_ID.Name;
+                            Massage_Text = Massage_Step.Name;
                         }
 
                         Options.Add(new Classes.Return.Entry._List._Options
                         {
                             Text = Massage_Text,
-                            Value = Convert.ToString(Step_ID.Id)
+                            Value = Convert.ToString(Massage_Step.Id)
                         });
                     }
                     await db.SaveChangesAsync();
