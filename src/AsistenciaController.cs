@@ -10,7 +10,6 @@ using LorviLix.Models;
 using Return = LorviLix.Classes.Return;
 using Message = LorviLix.Classes.Return.Message;
 using System.Text;
-using System.Buffers.Text;
 
 namespace LorviLix.Controllers
 {

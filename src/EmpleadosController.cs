@@ -9,7 +9,6 @@ using LorviLix.Models;
 using LorviLix.Classes;
 using static LorviLix.Classes.Return;
 using static LorviLix.Classes.Return.Entry;
-using static System.Runtime.InteropServices.JavaScript.JSType;
 using Message = LorviLix.Classes.Message;
 
 namespace LorviLix.Controllers
